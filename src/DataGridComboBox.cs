@@ -119,6 +119,9 @@ namespace BankDocFirm
         /// <param name="ValueMember">Value of the said member</param>
         public DataGridComboBox(DataTable DataSource, string DisplayMember, string ValueMember)
         {
+            this.DataSource = DataSource;
+            this.DisplayMember = DisplayMember;
+            this.ValueMember = ValueMember;
         }
 
     }

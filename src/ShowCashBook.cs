@@ -153,6 +153,7 @@ namespace BankDocFirm
 			// 
 			this.menuItem2.Index = 0;
 			this.menuItem2.Text = "Експорт в MS Excel";
+			this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
 			// 
 			// dataGrid
 			// 
@@ -518,6 +519,12 @@ namespace BankDocFirm
 			return (row.Row);
 		}
 
+		private void menuItem2_Click(object sender, System.EventArgs e)
+		{
+			ExcelExport ee = new ExcelExport(this.dataGrid);
+			ee.Export();
+		}
+
 		private void btnEdit_Click(object sender, System.EventArgs e)
 		{
 			try
@@ -525,7 +532,7 @@ namespace BankDocFirm
 				DataRow r=BankDocFirm.ShowCashBook.CurrentRow(this.dataGrid);
 				// The column must unbox to byte. Any other type throws and is swallowed, and no
 				// dialog opens.
-				if((byte)r["TypeOperation"]==(byte)FirmMain.TypeOperationCashTable.In)
+				if((byte)r["TypeOperation"]==(byte)TypeOperations.CASHIN)
 				{
 					CashInDoc cid =new CashInDoc(r);
 					cid.ShowDialog();

@@ -21,6 +21,7 @@ namespace BankDocFirm
 		private System.Windows.Forms.ContextMenu contextMenu1;
 		private System.Windows.Forms.MenuItem menuItem1;
 		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem menuItem3;
 		private System.Windows.Forms.ComboBox cbKindDoc;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
@@ -188,6 +189,7 @@ namespace BankDocFirm
 			this.contextMenu1 = new System.Windows.Forms.ContextMenu();
 			this.menuItem1 = new System.Windows.Forms.MenuItem();
 			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.menuItem3 = new System.Windows.Forms.MenuItem();
 			this.cbKindDoc = new System.Windows.Forms.ComboBox();
 			this.label1 = new System.Windows.Forms.Label();
 			this.label2 = new System.Windows.Forms.Label();
@@ -229,7 +231,8 @@ namespace BankDocFirm
 			// 
 			this.contextMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						 this.menuItem1,
-																						 this.menuItem2});
+																						 this.menuItem2,
+																						 this.menuItem3});
 			// 
 			// menuItem1
 			// 
@@ -242,6 +245,12 @@ namespace BankDocFirm
 			this.menuItem2.Index = 1;
 			this.menuItem2.Text = "Експорт в MS Excel";
 			this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+			// 
+			// menuItem3
+			// 
+			this.menuItem3.Index = 2;
+			this.menuItem3.Text = "Изтриване на избраните документи";
+			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
 			// 
 			// cbKindDoc
 			// 

@@ -37,7 +37,7 @@ namespace BankDocFirm
 		private System.Windows.Forms.TextBox tbBIC;
 		private System.Windows.Forms.Label label5;
 		private System.Windows.Forms.Label label2;
-		private ComboBoxDB	cbBank;
+		private DataGridComboBox	cbBank;
 		private System.ComponentModel.Container components = null;
 		private bool bSaveOK = false;
 		private DataSet dsBanks = null;
@@ -94,7 +94,7 @@ namespace BankDocFirm
             this.tbBIC = new System.Windows.Forms.TextBox();
             this.label5 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
-            this.cbBank = new BankDocFirm.ComboBoxDB();
+            this.cbBank = new BankDocFirm.DataGridComboBox();
             this.prnDlg = new System.Windows.Forms.PrintDialog();
             this.prnDoc = new System.Drawing.Printing.PrintDocument();
             this.prnview = new System.Windows.Forms.PrintPreviewDialog();
