@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
 using System.Globalization;
@@ -50,7 +51,7 @@ namespace BankDocFirm
 
 		/// <summary>
 		/// The text the grid shows for a value: NullText for a null, the column's Format where it
-		/// has one.
+		/// has one, else the text of the value's type converter (a date as 2026-12-14).
 		/// </summary>
 		private static string CellText(DataGridColumnStyle column, object value)
 		{
@@ -59,7 +60,7 @@ namespace BankDocFirm
 			DataGridTextBoxColumn textColumn = column as DataGridTextBoxColumn;
 			if (textColumn != null && textColumn.Format != null && textColumn.Format != "" && value is IFormattable)
 				return ((IFormattable)value).ToString(textColumn.Format, textColumn.FormatInfo);
-			return value.ToString();
+			return TypeDescriptor.GetConverter(value).ConvertToString(value);
 		}
 
 		private static string Quote(string text, string separator)
