@@ -95,6 +95,8 @@ UPDATE CashChecks c SET
 			open();
 			timer.Stop();
 			Assert.True(shown != null, "no dialog was shown");
+			// A dialog left to the finalizer fails in Mono when the test domain unloads.
+			shown.Dispose();
 			if (error != null) throw new Exception("in the dialog: " + error.Message, error);
 		}
 
