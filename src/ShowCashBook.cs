@@ -580,9 +580,10 @@ namespace BankDocFirm
 					this.db.Reset();
 					this.db.CommitTransaction();
 				}
-				catch
+				catch(Exception ex)
 				{
 					this.db.RollbackTransaction();
+					MessageBox.Show(ex.Message);
 				}
 				finally
 				{
@@ -615,6 +616,7 @@ namespace BankDocFirm
 			Graphics g = ppea.Graphics;
 			Font    aFont = new Font(this.PrintFont, 12);
 			SizeF measure;
+			string title;
 
 			float left, top, bottom, right, height;
 			int sp=40;
@@ -637,26 +639,32 @@ namespace BankDocFirm
 
             }
 
-            this.Title = "Касова книга";
+            title = "Касова книга";
+			aFont.Dispose();
 			aFont =  new Font(this.PrintFont, 18,FontStyle.Bold | FontStyle.Underline);
-			measure = g.MeasureString(this.Title, aFont);
-			g.DrawString(this.Title, aFont, Brushes.Black,left+(right-left-measure.Width)/2,top-measure.Height/2);
+			measure = g.MeasureString(title, aFont);
+			g.DrawString(title, aFont, Brushes.Black,left+(right-left-measure.Width)/2,top-measure.Height/2);
 
-			this.Title="за "+this.row["CheckName"].ToString()+" сметка";
+			title="за "+this.row["CheckName"].ToString()+" сметка";
+			aFont.Dispose();
 			aFont = new Font(this.PrintFont, 14,FontStyle.Bold );
-			measure = g.MeasureString(this.Title, aFont);
-			g.DrawString(this.Title, aFont, Brushes.Black, left+(right-left-measure.Width)/2, top +20);
+			measure = g.MeasureString(title, aFont);
+			g.DrawString(title, aFont, Brushes.Black, left+(right-left-measure.Width)/2, top +20);
 
-			this.Title="за периода от "+this.bDate.ToShortDateString()+" до "+this.eDate.ToShortDateString();
+			title="за периода от "+this.bDate.ToShortDateString()+" до "+this.eDate.ToShortDateString();
+			aFont.Dispose();
 			aFont = new Font(this.PrintFont, 12,FontStyle.Bold );
-			measure = g.MeasureString(this.Title, aFont);
-			g.DrawString(this.Title, aFont, Brushes.Black, left+(right-left-measure.Width)/2, top+45);
+			measure = g.MeasureString(title, aFont);
+			g.DrawString(title, aFont, Brushes.Black, left+(right-left-measure.Width)/2, top+45);
 
+			aFont.Dispose();
 			aFont=new Font(this.PrintFont, 10);
 			this.iCurrentPage++;
 			g.DrawString(("стр. "+this.iCurrentPage.ToString()), aFont, Brushes.Black, new PointF(left + 620,top+65));
+			aFont.Dispose();
 			aFont =new Font(this.PrintFont, 14, FontStyle.Bold);
 			top+=90;
+			aFont.Dispose();
 			aFont=new Font(this.PrintFont, 10);
 			StringFormat
 				formatRight = new StringFormat(),
@@ -735,7 +743,12 @@ namespace BankDocFirm
 				g.DrawString(this.dSaldo.ToString("### ### ##0.00")+" "+this.row["KeyName"].ToString(), newFont, Brushes.Black, new RectangleF(left + 120,top+60,150,15),formatRight);
 
 				g.DrawString(("Дата : "+System.DateTime.Now.ToShortDateString()+"                                                              Изготвил : "), aFont, Brushes.Black, left + 65, top+85);
+				newFont.Dispose();
 			}
+			aFont.Dispose();
+			formatRight.Dispose();
+			format.Dispose();
+			formatMiddle.Dispose();
 		}//end OnPrintPage
 
 
@@ -753,8 +766,8 @@ namespace BankDocFirm
                     return;
                 }
 
-                // Handlers are attached only for this job and detached after Print returns, so
-                // repeated clicks do not draw each page twice.
+                // Handlers are attached only for this job and detached in the finally, also when
+                // Print throws, so repeated clicks do not draw each page twice.
                 this.prnDoc.PrintPage += new PrintPageEventHandler(this.OnPrintPage);
                 // Margins are in hundredths of an inch.
                 this.prnDoc.DefaultPageSettings.Margins.Top = 25;
@@ -764,12 +777,15 @@ namespace BankDocFirm
                 this.prnDoc.BeginPrint += new PrintEventHandler(this.OnBeginPrint);
                 this.prnDoc.DocumentName = this.Title;
                 this.prnDoc.Print();
-                this.prnDoc.PrintPage -= new PrintPageEventHandler(this.OnPrintPage);
-                this.prnDoc.BeginPrint -= new PrintEventHandler(this.OnBeginPrint);
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                this.prnDoc.PrintPage -= new PrintPageEventHandler(this.OnPrintPage);
+                this.prnDoc.BeginPrint -= new PrintEventHandler(this.OnBeginPrint);
             }
 
 		}//end btPrint_Click

@@ -489,8 +489,9 @@ namespace BankDocFirm {
 
 					db.CommitTransaction();
 				}
-				catch {
+				catch (Exception ex) {
 					db.RollbackTransaction();
+					MessageBox.Show(ex.Message);
 				}
 				finally {
 					db.AutoCloseConnection=true;

@@ -155,6 +155,7 @@ namespace BankDocFirm
 			cbBank.DataSource = dsBank.Tables[0].DefaultView;
 			cbBank.DisplayMember = "CheckName";
 			cbBank.ValueMember = "ID";
+			cbKindDoc.Items.RemoveAt(4);
 			cbKindDoc.SelectedIndex = 0;
 			bOnlyOne = true;
 
@@ -525,6 +526,8 @@ namespace BankDocFirm
 			// Load the form image for the document type
 			if (OldTypeDoc != (byte)dv[iCurrDoc]["TypeDoc"])
 			{
+				if (file != null)
+					file.Close();
 				switch ((byte)dv[iCurrDoc]["TypeDoc"])
 				{
 					case 5:
@@ -544,7 +547,8 @@ namespace BankDocFirm
 						break;
 				}
 				// The resource stream is left open because a Bitmap built from a stream needs that
-				// stream for its whole lifetime.
+				// stream for its whole lifetime; it is closed above when the next image replaces
+				// this one.
 				if (img != null)
 					img.Dispose();
 				img = new Bitmap(file);
@@ -848,11 +852,15 @@ namespace BankDocFirm
             iCurrIdx++;
 			if ( iCurrIdx < aIdx.Count ) ppea.HasMorePages = true;
 			else ppea.HasMorePages = false;
+			fnt.Dispose();
+			stringFormat1.Dispose();
+			stringFormat2.Dispose();
+			stringFormat3.Dispose();
 		}
 		/// <summary>
 		/// Also called from menuItem1_Click with null arguments once aIdx and dv are filled. The
-		/// page handlers are attached for this run only and detached after Print, so repeated runs
-		/// do not draw every page twice.
+		/// page handlers are attached for this run only and detached in the finally, also when
+		/// Print throws, so repeated runs do not draw every page twice.
 		/// </summary>
 		private void btnPrint_Click(object sender, System.EventArgs e)
 		{
@@ -881,16 +889,18 @@ namespace BankDocFirm
 				prnDoc.DefaultPageSettings.Margins.Bottom = 5;
 					
 				prnDoc.Print();
-				
-				// Disconnect the delegate
-				prnDoc.PrintPage -= new System.Drawing.Printing.PrintPageEventHandler(this.OnPrintPage);
-				prnDoc.BeginPrint -= new System.Drawing.Printing.PrintEventHandler(this.OnBeginPrint);
 
 				prnDoc.DefaultPageSettings.Landscape = bIsLandscape;
 			}
 			catch (Exception ee)
 			{
 				MessageBox.Show(ee.Message);
+			}
+			finally
+			{
+				// Disconnect the delegate
+				prnDoc.PrintPage -= new System.Drawing.Printing.PrintPageEventHandler(this.OnPrintPage);
+				prnDoc.BeginPrint -= new System.Drawing.Printing.PrintEventHandler(this.OnBeginPrint);
 			}
 
 		}
@@ -1089,17 +1099,25 @@ namespace BankDocFirm
 					db.AutoCloseConnection = false;
 					db.Connect();
 					DataSet delDs = ds.GetChanges(DataRowState.Deleted);
-					foreach(DataRow dr in delDs.Tables[0].Rows)
+					try
 					{
-						// Deleted rows have no current version, so the ID has to be read from the
-						// original version.
-						db.AddParameter("@V_ID",System.Data.OleDb.OleDbType.BigInt,dr["ID", DataRowVersion.Original]);
-						db.ExecuteSP("DeleteJournalDoc");
-						// Clears @V_ID so each call carries exactly one parameter.
-						db.Reset();
+						foreach(DataRow dr in delDs.Tables[0].Rows)
+						{
+							// Deleted rows have no current version, so the ID has to be read from the
+							// original version.
+							db.AddParameter("@V_ID",System.Data.OleDb.OleDbType.BigInt,dr["ID", DataRowVersion.Original]);
+							db.ExecuteSP("DeleteJournalDoc");
+							// Clears @V_ID so each call carries exactly one parameter.
+							db.Reset();
+						}
+						// The deletions are written, so a later save does not send them again.
+						ds.AcceptChanges();
 					}
-					db.AutoCloseConnection = true;
-					db.Disconnect();
+					finally
+					{
+						db.AutoCloseConnection = true;
+						db.Disconnect();
+					}
 					RecalcSum();
 				}
 			}

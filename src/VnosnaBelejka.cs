@@ -11,6 +11,7 @@ namespace BankDocFirm
 	using System.Data;
 	using System.IO;
 	using System.Resources;
+	using System.Globalization;
 
 	public class VnosnaBelejka : System.Windows.Forms.Form
 	{
@@ -382,41 +383,46 @@ namespace BankDocFirm
 			db.AutoCloseConnection = false;
 			db.Connect();
 
-			dsBanks			= db.ExecuteSPDataSet("ListBankChecks");
-			cbBank.DataSource= dsBanks.Tables[0].DefaultView;
-			cbBank.DisplayMember="CheckName";
-			cbBank.ValueMember = "ID";
-			// Makes sure a CustomersChecks row exists for the first account's IBAN, creating it
-			// with placeholder values if needed. Save uses this row's ID for every slip.
-			if ( dsBanks.Tables[0].Rows.Count > 0 )
+			try
 			{
-				DataRow		curr = dsBanks.Tables[0].Rows[0];
-				
-				// Single quotes are doubled so the IBAN can be placed inside a SQL string literal.
-				dsCust		= db.ExecuteSqlDataSet("Select * FROM CustomersChecks WHERE IBAN='" + dsBanks.Tables[0].Rows[0]["IBAN"].ToString().Replace("'", "''") + "'");
-				if ( dsCust.Tables[0].Rows.Count == 0 )
+				dsBanks			= db.ExecuteSPDataSet("ListBankChecks");
+				cbBank.DataSource= dsBanks.Tables[0].DefaultView;
+				cbBank.DisplayMember="CheckName";
+				cbBank.ValueMember = "ID";
+				// Makes sure a CustomersChecks row exists for the first account's IBAN, creating it
+				// with placeholder values if needed. Save uses this row's ID for every slip.
+				if ( dsBanks.Tables[0].Rows.Count > 0 )
 				{
-					
-					db.AddParameter("@V_Check",		OleDbType.WChar,curr["CheckName"]);
-					db.AddParameter("@V_Owner",		OleDbType.WChar,curr["OwnerName"]);
-					db.AddParameter("@V_Bank",		OleDbType.WChar,curr["BankName"]);
-					db.AddParameter("@V_IBAN",		OleDbType.WChar,curr["IBAN"]);			
-					db.AddParameter("@V_BIC",		OleDbType.WChar,curr["BIC"]);
-					db.AddParameter("@V_City",		OleDbType.WChar,curr["City"]);
-					db.AddParameter("@V_Bul",		OleDbType.WChar,"111111111");
-					db.AddParameter("@V_ZDDS",		OleDbType.WChar,111111111);
-					db.AddParameter("@V_MOL",		OleDbType.WChar,"Unknown");
-					db.AddParameter("@V_Addr",		OleDbType.WChar,"Unknown");
-
-					db.ExecuteSP("AppendCustomerCheck");
-					db.Reset();
-
+					DataRow		curr = dsBanks.Tables[0].Rows[0];
+				
+					// Single quotes are doubled so the IBAN can be placed inside a SQL string literal.
 					dsCust		= db.ExecuteSqlDataSet("Select * FROM CustomersChecks WHERE IBAN='" + dsBanks.Tables[0].Rows[0]["IBAN"].ToString().Replace("'", "''") + "'");
+					if ( dsCust.Tables[0].Rows.Count == 0 )
+					{
+					
+						db.AddParameter("@V_Check",		OleDbType.WChar,curr["CheckName"]);
+						db.AddParameter("@V_Owner",		OleDbType.WChar,curr["OwnerName"]);
+						db.AddParameter("@V_Bank",		OleDbType.WChar,curr["BankName"]);
+						db.AddParameter("@V_IBAN",		OleDbType.WChar,curr["IBAN"]);			
+						db.AddParameter("@V_BIC",		OleDbType.WChar,curr["BIC"]);
+						db.AddParameter("@V_City",		OleDbType.WChar,curr["City"]);
+						db.AddParameter("@V_Bul",		OleDbType.WChar,"111111111");
+						db.AddParameter("@V_ZDDS",		OleDbType.WChar,111111111);
+						db.AddParameter("@V_MOL",		OleDbType.WChar,"Unknown");
+						db.AddParameter("@V_Addr",		OleDbType.WChar,"Unknown");
+
+						db.ExecuteSP("AppendCustomerCheck");
+						db.Reset();
+
+						dsCust		= db.ExecuteSqlDataSet("Select * FROM CustomersChecks WHERE IBAN='" + dsBanks.Tables[0].Rows[0]["IBAN"].ToString().Replace("'", "''") + "'");
+					}
 				}
 			}
-
-			db.AutoCloseConnection = true;
-			db.Disconnect();
+			finally
+			{
+				db.AutoCloseConnection = true;
+				db.Disconnect();
+			}
 
 			// Fills the amount-in-words field for the initial "0.00".
 			this.OnvalidateSumma(null,null);
@@ -491,11 +497,11 @@ namespace BankDocFirm
 			// save or the print succeeded or not.
 			bClearAfter = false;
 			btnSave_Click(null,null);
-			// bSaveOK is reset to false at the start of every save, so a slip that failed
-			// validation or the insert is never printed.
-			if ( bSaveOK )
+			try
 			{
-				try
+				// bSaveOK is reset to false at the start of every save, so a slip that failed
+				// validation or the insert is never printed.
+				if ( bSaveOK )
 				{
 					if (prnDlg.ShowDialog() != DialogResult.OK) return;
 
@@ -530,22 +536,29 @@ namespace BankDocFirm
 					prnDoc.DefaultPageSettings.Margins.Bottom = 5;
 
 					prnDoc.Print();
-					// Print() returns only after all pages are rendered, so the handlers are
-					// removed here. Otherwise each click would add another copy and every page
-					// would be drawn several times.
-					prnDoc.PrintPage	-= new PrintPageEventHandler(this.OnPrintPage);
-					prnDoc.BeginPrint	-= new PrintEventHandler(this.OnBeginPrint);
+					// Print() returns only after all pages are rendered, so the image and its
+					// stream are no longer needed.
+					img.Dispose();
+					sm.Close();
 
 					prnDoc.DefaultPageSettings.Landscape = orientLand;
 				}
-				catch(Exception ex)
-				{
-					MessageBox.Show(ex.Message);
-				}
 			}
-			bClearAfter = true;
-			tbTxtDoc.Text ="";
-			tbSumma.Text ="0.00";
+			catch(Exception ex)
+			{
+				MessageBox.Show(ex.Message);
+			}
+			finally
+			{
+				// Also runs after the early returns and when Print() throws. The handlers are
+				// removed, otherwise each click would add another copy and every page would be
+				// drawn several times.
+				prnDoc.PrintPage	-= new PrintPageEventHandler(this.OnPrintPage);
+				prnDoc.BeginPrint	-= new PrintEventHandler(this.OnBeginPrint);
+				bClearAfter = true;
+				tbTxtDoc.Text ="";
+				tbSumma.Text ="0.00";
+			}
 		}
 
 
@@ -637,6 +650,10 @@ namespace BankDocFirm
 				y = yTop + 580;
 				x = xLeft + 50;
 			}
+			fnt.Dispose();
+			strFormatC.Dispose();
+			strFormatR.Dispose();
+			strFormatL.Dispose();
 		}
 
 		private void btnSave_Click(object sender, System.EventArgs e)
@@ -692,7 +709,9 @@ VALUES
 (4, {0}, '{1}', {2}, {3}, '{4}', '{5}', '{6}', {7} )";
 			// IDCustomer always comes from dsCust. Load fills dsCust only when at least one
 			// account exists, and only for the first account, not the selected one.
-			string		sql = string.Format(sqlStr,checkID,tbTxtDoc.Text.Replace("'", "''"),sum,!chbNoPrintDate.Checked,dateDoc.Value.Date.ToShortDateString(),DateTime.Now,tbPName.Text.Replace("'", "''"),dsCust.Tables[0].Rows[0]["ID"]);
+			// The amount and the dates are written in the invariant culture (decimal point,
+			// MM/dd/yyyy), which the database reads whatever the user's culture is.
+			string		sql = string.Format(CultureInfo.InvariantCulture,sqlStr,checkID,tbTxtDoc.Text.Replace("'", "''"),sum,!chbNoPrintDate.Checked,dateDoc.Value.Date.ToString("d",CultureInfo.InvariantCulture),DateTime.Now,tbPName.Text.Replace("'", "''"),dsCust.Tables[0].Rows[0]["ID"]);
 			try
 			{
 				db.ExecuteSql(sql);

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -43,6 +45,22 @@ namespace BankDocFirm.Tests
 				Fill(form, "10", "", "Иван Иванов");
 				Assert.Equal("Невалидно основание!", Ui.MessageOf(() => Ui.Field<Button>(form, "btnSave").PerformClick()));
 				Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM DocumentsJournal WHERE TypeDoc = 4"));
+
+				// The users' culture writes a decimal comma and dates as 14.12.2026 г.
+				var culture = Thread.CurrentThread.CurrentCulture;
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("bg-BG");
+				try
+				{
+					Ui.Field<DateTimePicker>(form, "dateDoc").Value = new DateTime(2026, 12, 3);
+					Fill(form, "12,50", "Вноска в левове", "Иван Иванов");
+					Assert.Null(Ui.MessageOf(() => Ui.Field<Button>(form, "btnSave").PerformClick()));
+				}
+				finally
+				{
+					Thread.CurrentThread.CurrentCulture = culture;
+				}
+				Assert.Equal(1L, Db.Scalar(@"SELECT COUNT(*) FROM DocumentsJournal
+					WHERE TextDoc = 'Вноска в левове' AND SummaDoc = 12.5 AND DateDoc = '2026-12-03'"));
 			}
 		}
 

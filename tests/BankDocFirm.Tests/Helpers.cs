@@ -75,9 +75,10 @@ UPDATE CashChecks c SET
 
 		/// <summary>
 		/// Runs open, which shows a modal dialog, and hands the dialog to handle once it is shown.
-		/// A failure inside handle closes the dialog and is thrown when open returns.
+		/// A failure inside handle closes the dialog and is thrown when open returns. Unless required
+		/// is false, open must show a dialog.
 		/// </summary>
-		public static void WithDialog(Action open, Action<Form> handle)
+		public static void WithDialog(Action open, Action<Form> handle, bool required = true)
 		{
 			var before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
 			Form shown = null;
@@ -94,14 +95,16 @@ UPDATE CashChecks c SET
 			timer.Start();
 			open();
 			timer.Stop();
-			Assert.True(shown != null, "no dialog was shown");
+			Assert.True(shown != null || !required, "no dialog was shown");
+			if (shown == null) return;
 			// A dialog left to the finalizer fails in Mono when the test domain unloads.
 			shown.Dispose();
 			if (error != null) throw new Exception("in the dialog: " + error.Message, error);
 		}
 
 		/// <summary>
-		/// Runs open and answers the message box it shows with the button named answer; returns the message.
+		/// Runs open and answers the message box it shows with the button named answer; returns the
+		/// message, or null when open shows none.
 		/// </summary>
 		public static string MessageOf(Action open, string answer = "OK")
 		{
@@ -111,7 +114,7 @@ UPDATE CashChecks c SET
 				text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
 				var buttons = (Button[])box.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
 				buttons.First(b => b != null && b.Text.Replace("&", "") == answer).PerformClick();
-			});
+			}, false);
 			return text;
 		}
 
