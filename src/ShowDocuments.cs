@@ -380,8 +380,7 @@ namespace BankDocFirm
 			CurrencyManager cm = (CurrencyManager)aGrid.BindingContext[aGrid.DataSource, aGrid.DataMember];
 
 			DataRowView drv = (DataRowView)cm.Current;
-			DataRow dr = drv.Row;
-			return dr;
+			return drv.Row;
 		}
 
 		protected void FormatDataGrid()
@@ -555,25 +554,25 @@ namespace BankDocFirm
 				OldTypeDoc = (byte)dv[iCurrDoc]["TypeDoc"];
 			}
 
-			float float1 = fTopMargin;
-			float float2 = fLeftMargin+50;
-			StringFormat stringFormat1 = new StringFormat();
-			stringFormat1.LineAlignment = StringAlignment.Center;
-			stringFormat1.Alignment = StringAlignment.Center;
-			StringFormat stringFormat2 = new StringFormat();
-			stringFormat2.LineAlignment = StringAlignment.Center;
-			stringFormat2.Alignment = StringAlignment.Far;
-			StringFormat stringFormat3 = new StringFormat();
-			stringFormat3.LineAlignment = StringAlignment.Center;
-			stringFormat3.Alignment = StringAlignment.Near;
+			float y = fTopMargin;
+			float x = fLeftMargin+50;
+			StringFormat strFormatC = new StringFormat();
+			strFormatC.LineAlignment = StringAlignment.Center;
+			strFormatC.Alignment = StringAlignment.Center;
+			StringFormat strFormatR = new StringFormat();
+			strFormatR.LineAlignment = StringAlignment.Center;
+			strFormatR.Alignment = StringAlignment.Far;
+			StringFormat strFormatL = new StringFormat();
+			strFormatL.LineAlignment = StringAlignment.Center;
+			strFormatL.Alignment = StringAlignment.Near;
 			// The catch keeps the default name when PaySystem is null or not stored as a byte. Any
 			// nonzero value selects the other name.
-			string ringsName = "БИСЕРА";
+			string sPaySystem = "БИСЕРА";
 			try
 			{
 				if ((byte)dv[iCurrDoc]["PaySystem"]!=0)
 				{
-					ringsName = "РИНГС";
+					sPaySystem = "РИНГС";
 				}
 			}
 			catch
@@ -582,12 +581,12 @@ namespace BankDocFirm
 			// whole part from SayNumber plus the cents. For example, 123.45 gives the words for
 			// 123, then " и 45 ст". When SayNumber returns an empty string, the " и " joiner is
 			// left out.
-			decimal dm = (decimal)(double)((double)dv[iCurrDoc]["SummaDoc"]);
+			decimal dm = (decimal)(double)dv[iCurrDoc]["SummaDoc"];
 			string stotal = NumberToWords.SayNumber(dm);
 			if(stotal!="")
 				stotal += " и ";
 			stotal += ((dm-decimal.Truncate(dm))*100).ToString("00")+" ст";
-			string sKindDoc = "";
+			string sDocDate = "";
 			
 			switch ((byte)dv[iCurrDoc]["TypeDoc"])
 			{
@@ -597,254 +596,254 @@ namespace BankDocFirm
 					// at fLeftMargin+50.
 					for(int k = 0;k<2; k++)
 					{
-						grfx.DrawImage(img, float2, float1);
-						float2 = fLeftMargin+105;
+						grfx.DrawImage(img, x, y);
+						x = fLeftMargin+105;
 						// The first text line sits slightly above the image top so that it lines
 						// up with the form's first row of boxes.
-						float1 -= 5;
-						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						y -= 5;
+						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						if ((bool)dv[iCurrDoc]["PrintDateDoc"])
-							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, float2+300, float1, 14.9F);
-						float1 += 25;
-						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float2 = fLeftMargin+55;
-						float1 += 72;
+							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, x+300, y, 14.9F);
+						y += 25;
+						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						x = fLeftMargin+55;
+						y += 72;
 
-						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
-						float1 += 35;
-						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
-						float1 += 36;
-						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
+						y += 35;
+						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
+						y += 36;
+						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
 
-						float1 += 35;
-						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, float2+215, float1, 19.7F);
+						y += 35;
+						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, x+215, y, 19.7F);
 						// The amount is printed in stotinki, left-padded with '*' to 12 characters
 						// so nothing can be written in front of it. For example, 123.45 becomes
 						// "*******12345" and 0.05 becomes "**********05".
-						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, float2+277, float1, 19.7F);
+						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, x+277, y, 19.7F);
 						
-						float1 += 36;
-						DrawSpacedString(grfx, stotal.Trim(), fnt, Brushes.Black, float2, float1, 7F);
+						y += 36;
+						DrawSpacedString(grfx, stotal.Trim(), fnt, Brushes.Black, x, y, 7F);
 
-						float1 += 35;
-						DrawSpacedString(grfx, dv[iCurrDoc]["PersonName"].ToString(), fnt, Brushes.Black, float2, float1, 10F);
+						y += 35;
+						DrawSpacedString(grfx, dv[iCurrDoc]["PersonName"].ToString(), fnt, Brushes.Black, x, y, 10F);
 
-						float1 += 35;
-						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
+						y += 35;
+						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
 
-						float1 = fTopMargin+580;
-						float2 = fLeftMargin+50;
+						y = fTopMargin+580;
+						x = fLeftMargin+50;
 					}
 					break;
 				case 3:
 					for(int k = 0;k<2; k++)
 					{
-						grfx.DrawImage(img, float2, float1);
-						float2 = fLeftMargin+105;
-						float1 -= 5;
-						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						grfx.DrawImage(img, x, y);
+						x = fLeftMargin+105;
+						y -= 5;
+						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						if ((bool)dv[iCurrDoc]["PrintDateDoc"])
-							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, float2+300, float1, 14.9F);
-						float1 += 27;
-						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, x+300, y, 14.9F);
+						y += 27;
+						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 
-						float2 = fLeftMargin+54;
-						float1 += 69;
+						x = fLeftMargin+54;
+						y += 69;
 
-						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
-						float1 += 31;
-						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
-						float1 += 32;
-						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
+						y += 31;
+						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
+						y += 32;
+						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
 
-						float1 += 32;
-						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, float2+217, float1, 19.7F);
-						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, float2+278, float1, 19.7F);
+						y += 32;
+						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, x+217, y, 19.7F);
+						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, x+278, y, 19.7F);
 						
-						float1 += 31;
-						DrawSpacedString(grfx, stotal.Trim(), fnt, Brushes.Black, float2, float1, 7F);
+						y += 31;
+						DrawSpacedString(grfx, stotal.Trim(), fnt, Brushes.Black, x, y, 7F);
 
-						float1 += 31;
-						DrawSpacedString(grfx, dv[iCurrDoc]["PersonName"].ToString(), fnt, Brushes.Black, float2, float1, 10F);
-						float1 += 31;
-						DrawSpacedString(grfx, dv[iCurrDoc]["EGN"].ToString(), fnt, Brushes.Black, float2+180, float1, 19.7F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["LNN"].ToString(), fnt, Brushes.Black, float2, float1, 19.7F);
+						y += 31;
+						DrawSpacedString(grfx, dv[iCurrDoc]["PersonName"].ToString(), fnt, Brushes.Black, x, y, 10F);
+						y += 31;
+						DrawSpacedString(grfx, dv[iCurrDoc]["EGN"].ToString(), fnt, Brushes.Black, x+180, y, 19.7F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["LNN"].ToString(), fnt, Brushes.Black, x, y, 19.7F);
 
-						float1 = fTopMargin+580;
-						float2 = fLeftMargin+50;
+						y = fTopMargin+580;
+						x = fLeftMargin+50;
 					}
 					break;
 				case 5:
 					// Dots are stripped from DocDate and the result is zero-padded to the width of
 					// the form field. Here that width is 6, so "1.05" becomes "000105"; the
 					// TypeDoc 2 layout pads to 8.
-					sKindDoc = dv[iCurrDoc]["DocDate"].ToString();
+					sDocDate = dv[iCurrDoc]["DocDate"].ToString();
 					for(int k = 0;k<2; k++)
 					{
-						grfx.DrawImage(img, float2, float1);
-						float2 = fLeftMargin+74;
-						float1 -= 6;
-						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						grfx.DrawImage(img, x, y);
+						x = fLeftMargin+74;
+						y -= 6;
+						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						if ((bool)dv[iCurrDoc]["PrintDateDoc"])
-							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, float2+300, float1, 14.9F);
-						float1 += 20;
-						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float2 = fLeftMargin+56;
-						float1 += 64;
+							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, x+300, y, 14.9F);
+						y += 20;
+						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						x = fLeftMargin+56;
+						y += 64;
 
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrOwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 18.7F);
-						float1 += 32;
-						float2 = fLeftMargin+130;
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrIBAN"].ToString(), fnt, Brushes.Black, float2, float1, 19F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrOwnerName"].ToString(), fnt, Brushes.Black, x, y, 18.7F);
+						y += 32;
+						x = fLeftMargin+130;
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrIBAN"].ToString(), fnt, Brushes.Black, x, y, 19F);
 						
-						float1 += 31;
-						float2 = fLeftMargin+55;
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBankName"].ToString(), fnt, Brushes.Black, float2, float1, 18.7F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["KindCustomerPay"].ToString(), fnt, Brushes.Black, float2+380, float1, 18.7F);
+						y += 31;
+						x = fLeftMargin+55;
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBankName"].ToString(), fnt, Brushes.Black, x, y, 18.7F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["KindCustomerPay"].ToString(), fnt, Brushes.Black, x+380, y, 18.7F);
 						
-						float1 += 31;
-						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, float2+208, float1, 18.7F);
-						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, float2+267, float1, 19F);
+						y += 31;
+						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, x+208, y, 18.7F);
+						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, x+267, y, 19F);
 						
-						float2 = fLeftMargin+55;
-						float1 += 32;
-						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, float2, float1, 18.7F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["RemarkDoc"].ToString(), fnt, Brushes.Black, float2+264, float1, 18.7F);
+						x = fLeftMargin+55;
+						y += 32;
+						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, x, y, 18.7F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["RemarkDoc"].ToString(), fnt, Brushes.Black, x+264, y, 18.7F);
 						
-						float1 += 32;
+						y += 32;
 						// The form has four-digit period boxes, so periods are printed as month
 						// and two-digit year.
-						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period1"]).Date.ToString("MMyy"), fnt, Brushes.Black, float2, float1, 19F);
-						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period2"]).Date.ToString("MMyy"), fnt, Brushes.Black, float2+97, float1, 19F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["KindDoc"].ToString(), fnt, Brushes.Black, float2+171, float1, 19F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["DocNumber"].ToString().PadLeft(10), fnt, Brushes.Black, float2+188, float1, 19F);
+						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period1"]).Date.ToString("MMyy"), fnt, Brushes.Black, x, y, 19F);
+						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period2"]).Date.ToString("MMyy"), fnt, Brushes.Black, x+97, y, 19F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["KindDoc"].ToString(), fnt, Brushes.Black, x+171, y, 19F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["DocNumber"].ToString().PadLeft(10), fnt, Brushes.Black, x+188, y, 19F);
 						
-						if (sKindDoc!="")
-							DrawSpacedString(grfx, sKindDoc.Replace(".","").PadLeft(6,'0'), fnt, Brushes.Black, float2+380, float1, 18.7F);
-						float1 += 31;
-						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 18.7F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["Bulstat"].ToString(), fnt, Brushes.Black, float2+418, float1, 18.7F);
+						if (sDocDate!="")
+							DrawSpacedString(grfx, sDocDate.Replace(".","").PadLeft(6,'0'), fnt, Brushes.Black, x+380, y, 18.7F);
+						y += 31;
+						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, x, y, 18.7F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["Bulstat"].ToString(), fnt, Brushes.Black, x+418, y, 18.7F);
 						
-						float1 += 31;
-						DrawSpacedString(grfx, dv[iCurrDoc]["EGN"].ToString(), fnt, Brushes.Black, float2+190, float1, 19F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["LNN"].ToString(), fnt, Brushes.Black, float2+380, float1, 19F);
+						y += 31;
+						DrawSpacedString(grfx, dv[iCurrDoc]["EGN"].ToString(), fnt, Brushes.Black, x+190, y, 19F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["LNN"].ToString(), fnt, Brushes.Black, x+380, y, 19F);
 
-						float1 = fTopMargin+578;
-						float2 = fLeftMargin+50;
+						y = fTopMargin+578;
+						x = fLeftMargin+50;
 					}
 					break;
 				case 2:
-					sKindDoc = dv[iCurrDoc]["DocDate"].ToString();
+					sDocDate = dv[iCurrDoc]["DocDate"].ToString();
 					for(int k = 0;k<2; k++)
 					{
-						grfx.DrawImage(img, float2, float1);
-						float2 = fLeftMargin+105;
-						float1 -= 5;
-						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 20;
-						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						grfx.DrawImage(img, x, y);
+						x = fLeftMargin+105;
+						y -= 5;
+						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 20;
+						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						if ((bool)dv[iCurrDoc]["PrintDateDoc"])
-							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, float2+300, float1, 14.9F);
-						float2 = fLeftMargin+52;
-						float1 += 60;
+							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, x+300, y, 14.9F);
+						x = fLeftMargin+52;
+						y += 60;
 
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrOwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrIBAN"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBIC"].ToString(), fnt, Brushes.Black, float2+400, float1, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrOwnerName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrIBAN"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBIC"].ToString(), fnt, Brushes.Black, x+400, y, 14.9F);
 						
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBankName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["KindCustomerPay"].ToString(), fnt, Brushes.Black, float2+430, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBankName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["KindCustomerPay"].ToString(), fnt, Brushes.Black, x+430, y, 14.9F);
 						
-						float1 += 27;
-						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, float2+298, float1, 14.9F);
+						y += 27;
+						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, x+298, y, 14.9F);
 
-						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, float2+342, float1, 14.9F);
+						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, x+342, y, 14.9F);
 						
-						float1 += 27;
-						DrawSpacedString(grfx, stotal.Trim(), fnt, Brushes.Black, float2, float1, 7F);
+						y += 27;
+						DrawSpacedString(grfx, stotal.Trim(), fnt, Brushes.Black, x, y, 7F);
 						
 						
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 27;
-						DrawSpacedString(grfx, dv[iCurrDoc]["RemarkDoc"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 27;
+						DrawSpacedString(grfx, dv[iCurrDoc]["RemarkDoc"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						
-						float1 += 27;
-						DrawSpacedString(grfx, dv[iCurrDoc]["KindDoc"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["DocNumber"].ToString(), fnt, Brushes.Black, float2+32, float1, 14.9F);
+						y += 27;
+						DrawSpacedString(grfx, dv[iCurrDoc]["KindDoc"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["DocNumber"].ToString(), fnt, Brushes.Black, x+32, y, 14.9F);
 						
-						if (sKindDoc!="")
-							DrawSpacedString(grfx, sKindDoc.Replace(".","").PadLeft(8,'0'), fnt, Brushes.Black, float2+400, float1, 14.9F);
-						float1 += 28;
+						if (sDocDate!="")
+							DrawSpacedString(grfx, sDocDate.Replace(".","").PadLeft(8,'0'), fnt, Brushes.Black, x+400, y, 14.9F);
+						y += 28;
 
-						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period1"]).Date.ToString("ddMMyyyy"), fnt, Brushes.Black, float2+105, float1, 14.9F);
-						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period2"]).Date.ToString("ddMMyyyy"), fnt, Brushes.Black, float2+400, float1, 14.9F);
+						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period1"]).Date.ToString("ddMMyyyy"), fnt, Brushes.Black, x+105, y, 14.9F);
+						DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["Period2"]).Date.ToString("ddMMyyyy"), fnt, Brushes.Black, x+400, y, 14.9F);
 						
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["PersonName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 27;
-						DrawSpacedString(grfx, dv[iCurrDoc]["Bulstat"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["EGN"].ToString(), fnt, Brushes.Black, float2+225, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["LNN"].ToString(), fnt, Brushes.Black, float2+370, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["PersonName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 27;
+						DrawSpacedString(grfx, dv[iCurrDoc]["Bulstat"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["EGN"].ToString(), fnt, Brushes.Black, x+225, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["LNN"].ToString(), fnt, Brushes.Black, x+370, y, 14.9F);
 
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["BIC"].ToString(), fnt, Brushes.Black, float2+400, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["BIC"].ToString(), fnt, Brushes.Black, x+400, y, 14.9F);
 						
-						float1 += 28;
-						DrawSpacedString(grfx, ringsName, fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["KindBankPay"].ToString(), fnt, Brushes.Black, float2+430, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, sPaySystem, fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["KindBankPay"].ToString(), fnt, Brushes.Black, x+430, y, 14.9F);
 						
-						float1 = fTopMargin+580;
-						float2 = fLeftMargin+50;
+						y = fTopMargin+580;
+						x = fLeftMargin+50;
 					}
 					break;
 				default:
 					for(int k = 0;k<2; k++)
 					{
-						grfx.DrawImage(img, float2, float1);
-						float2 = fLeftMargin+105;
-						float1 -= 5;
-						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 20;
-						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						grfx.DrawImage(img, x, y);
+						x = fLeftMargin+105;
+						y -= 5;
+						DrawSpacedString(grfx, dv[iCurrDoc]["BankName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 20;
+						DrawSpacedString(grfx, dv[iCurrDoc]["City"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						if ((bool)dv[iCurrDoc]["PrintDateDoc"])
-							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, float2+300, float1, 14.9F);
-						float2 = fLeftMargin+52;
-						float1 += 60;
+							DrawSpacedString(grfx, ((DateTime)dv[iCurrDoc]["DateDoc"]).Date.ToShortDateString(), fnt, Brushes.Black, x+300, y, 14.9F);
+						x = fLeftMargin+52;
+						y += 60;
 
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrOwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrIBAN"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBIC"].ToString(), fnt, Brushes.Black, float2+357, float1, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrOwnerName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrIBAN"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBIC"].ToString(), fnt, Brushes.Black, x+357, y, 14.9F);
 						
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBankName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["CorrBankName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						
-						float1 += 29;
-						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, float2+298, float1, 14.9F);
-						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, float2+342, float1, 14.9F);
+						y += 29;
+						DrawSpacedString(grfx, "BGN", fnt, Brushes.Black, x+298, y, 14.9F);
+						DrawSpacedString(grfx, ((double)dv[iCurrDoc]["SummaDoc"]*100).ToString("#00").PadLeft(12, '*'), fnt, Brushes.Black, x+342, y, 14.9F);
 						
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["RemarkDoc"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["TextDoc"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["RemarkDoc"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
 						
-						float1 += 29;
-						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						float1 += 28;
-						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, float2, float1, 14.9F);
-						DrawSpacedString(grfx, dv[iCurrDoc]["BIC"].ToString(), fnt, Brushes.Black, float2+400, float1, 14.9F);
+						y += 29;
+						DrawSpacedString(grfx, dv[iCurrDoc]["OwnerName"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, dv[iCurrDoc]["IBAN"].ToString(), fnt, Brushes.Black, x, y, 14.9F);
+						DrawSpacedString(grfx, dv[iCurrDoc]["BIC"].ToString(), fnt, Brushes.Black, x+400, y, 14.9F);
 						
-						float1 += 28;
-						DrawSpacedString(grfx, ringsName, fnt, Brushes.Black, float2, float1, 14.9F);
+						y += 28;
+						DrawSpacedString(grfx, sPaySystem, fnt, Brushes.Black, x, y, 14.9F);
 
-						float1 = fTopMargin+580;
-						float2 = fLeftMargin+50;
+						y = fTopMargin+580;
+						x = fLeftMargin+50;
 					}
 					break;
 			}
@@ -853,9 +852,9 @@ namespace BankDocFirm
 			if ( iCurrIdx < aIdx.Count ) ppea.HasMorePages = true;
 			else ppea.HasMorePages = false;
 			fnt.Dispose();
-			stringFormat1.Dispose();
-			stringFormat2.Dispose();
-			stringFormat3.Dispose();
+			strFormatC.Dispose();
+			strFormatR.Dispose();
+			strFormatL.Dispose();
 		}
 		/// <summary>
 		/// Also called from menuItem1_Click with null arguments once aIdx and dv are filled. The
