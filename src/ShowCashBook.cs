@@ -478,19 +478,19 @@ namespace BankDocFirm
 			ts.GridColumnStyles.Add(cs);
 			cs = new DataGridRightTextBoxColumn();
 			cs.MappingName = "SummaDt";
-			((DataGridRightTextBoxColumn)cs).Format="0.00";
+			cs.Format="0.00";
 			cs.HeaderText = "Оборот Дт";
 			cs.Width = 70;
 			ts.GridColumnStyles.Add(cs); 
 			cs = new DataGridRightTextBoxColumn();
 			cs.MappingName = "SummaKt";
-			((DataGridRightTextBoxColumn)cs).Format="0.00";
+			cs.Format="0.00";
 			cs.HeaderText = "Оборот Кт";
 			cs.Width = 70;
 			ts.GridColumnStyles.Add(cs);
 			cs = new DataGridRightTextBoxColumn();
 			cs.MappingName = "RateValue";
-			((DataGridRightTextBoxColumn)cs).Format="0.00######";
+			cs.Format="0.00######";
 			cs.HeaderText = "Курс";
 			cs.Width = 65;
 			ts.GridColumnStyles.Add(cs);
@@ -515,8 +515,8 @@ namespace BankDocFirm
 		public static DataRow CurrentRow(DataGrid aGrid)
 		{
 			CurrencyManager bmb =(CurrencyManager) aGrid.BindingContext[aGrid.DataSource, aGrid.DataMember];
-			DataRowView row = (DataRowView)bmb.Current;
-			return (row.Row);
+			DataRowView drv = (DataRowView)bmb.Current;
+			return drv.Row;
 		}
 
 		private void menuItem2_Click(object sender, System.EventArgs e)
@@ -685,8 +685,8 @@ namespace BankDocFirm
 			{
 				g.DrawString(Headers[i], aFont, Brushes.Black, new RectangleF(left + Cells[i], top, Cells[i+1] - Cells[i]+1, sp),formatMiddle);
 			}
-			// Skips the header band, which is sp = 40 units tall.
-			top=top+40;
+			// Skips the header band, which is sp units tall.
+			top=top+sp;
 			g.DrawLine(Pens.Black, left+Cells[0], y, left+Cells[7], y); //горна хоризонтална
 			for(int i=this.iCurrentRow; i<pData.Count; i++)
 			{
@@ -788,6 +788,6 @@ namespace BankDocFirm
                 this.prnDoc.BeginPrint -= new PrintEventHandler(this.OnBeginPrint);
             }
 
-		}//end btPrint_Click
+		}//end btnPrint_Click
 	}
 }

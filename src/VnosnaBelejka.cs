@@ -471,7 +471,7 @@ namespace BankDocFirm
 			// Cents are the fractional part times 100, always two digits. Example: 12.05 gives
 			// "... и 05 ст". When the words part is empty, only the cents are shown, with no " и
 			// ".
-			this.tbTextSumma.Text = textsum + ((sum - decimal.Truncate(sum))*(new decimal(100))).ToString("00") + " ст";
+			this.tbTextSumma.Text = textsum + ((sum - decimal.Truncate(sum))*100).ToString("00") + " ст";
 		}
 
 		public static DataRow CurrentRow(ComboBox cb)
