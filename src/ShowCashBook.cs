@@ -41,7 +41,7 @@ namespace BankDocFirm
         private double dBSaldo, dSaldo, dTurnDT, dTurnKT;
         private System.Windows.Forms.Button btnDel;
         private System.Windows.Forms.Button btnEdit;
-        private int My_ID;
+        private int CheckID;
         private int iCurrentRow, iCurrentPage;
         private System.Windows.Forms.Label lblC1;
         private System.Windows.Forms.Label lblC2;
@@ -59,7 +59,7 @@ namespace BankDocFirm
 			InitializeComponent();
             this.bDate = bd;
             this.eDate = ed;
-            this.My_ID = ID;
+            this.CheckID = ID;
             try
             {
                     // Falls back to Times New Roman only when reading the setting throws.
@@ -356,7 +356,7 @@ namespace BankDocFirm
 		private void ShowCashBook_Load(object sender, System.EventArgs e)
 		{
 			this.db=new DBService();
-			this.db.AddParameter("@vID",System.Data.OleDb.OleDbType.BigInt,My_ID);
+			this.db.AddParameter("@vID",System.Data.OleDb.OleDbType.BigInt,CheckID);
 			this.dsCheck=this.db.ExecuteSPDataSet("ListCashCheck");
 			this.db.Reset();
 
